@@ -1,0 +1,23 @@
+using System;
+using System.Net;
+
+namespace EMS.Lib
+{
+    public class TComputer
+    {
+        public TComputer() { }
+
+        public static IPAddress GetLocalIPAddress()
+        {
+            try
+            {
+                IPHostEntry r19 = Dns.GetHostEntry(Dns.GetHostName());//该进程所在机器的IP
+                IPAddress[] ips = r19.AddressList;
+                if ((ips != null) && (ips.Length > 0))
+                    return r19.AddressList[0];
+                return null;
+            }
+            catch (Exception ex) { throw ex; }
+        }
+    }
+}
