@@ -3,7 +3,7 @@ namespace EMS.Lib
 	/// <summary>
 	/// log写入的信息类型格式
 	/// </summary>
-	public enum enu_EventType:byte{SUCCEED,INFO,ERROR,WARNING,DEBUG,OTHER}
+	public enum enu_EventType:byte{SUCCEED,INFO,ERROR,WARNING,DEBUG,OTHER,SYSTEMSTART}
 	/// <summary>
 	/// 包事件的类型，此类型将写到log包事件类中
 	/// </summary>
