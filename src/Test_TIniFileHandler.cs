@@ -79,6 +79,14 @@ namespace EMS.Lib
             Assert.AreEqual("6", tTest.INI_ReadValue("FAV", "customsort"));
         }
 
+        [Test]
+        public void test_ReadMissingKey()
+        {
+            TIniFileHandler tTest = new TIniFileHandler(inifile);
+            //不存在的键返回默认文字
+            Assert.AreEqual("发生异常:无法读取对应数值", tTest.INI_ReadValue("Option", "NoSuchKey"));
+        }
+
         [TearDown]
         public void test_TearDown()
         {
