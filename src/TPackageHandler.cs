@@ -393,7 +393,7 @@ namespace EMS.Lib
             int i = 0, j = 0, k = 0;//k为连续匹配的字节数
             for (i = 0; i < sourcePackage.Length; i++)
             {
-                if (srcHeadPoint + targetPackage.Length >= sourcePackage.Length)//如果源包剩余的字节数 < 要匹配的特征包
+                if (i + targetPackage.Length > sourcePackage.Length)//如果源包剩余的字节数 < 要匹配的特征包
                 {
                     break;//退出第一层循环
                 }
@@ -422,6 +422,7 @@ namespace EMS.Lib
                         i = srcHeadPoint;               //并跳到此时的i值
                         System.Console.WriteLine("第{0}次匹配：srcPoint={1}\tsrcHeadPoint={2}\t trgPoint={3}", (rtnInt + 1), i, srcHeadPoint, j);
                         rtnInt++;
+                        k = 0;                          //下一个特征包重新计数
                     }
                 }
             }

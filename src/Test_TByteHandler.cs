@@ -127,6 +127,19 @@ namespace EMS.Lib
         }
 
         [Test]
+        public void test_AppointedPackageFilter_Edges()
+        {
+            byte[] target = new byte[] { 0x68, 0x16 };
+            // The stream ends in the first byte of a package: nothing is read past its end.
+            Assert.AreEqual(0, TPackageHandler.AppointedPackageFilter(new byte[] { 0x00, 0x00, 0x68 }, target, false));
+            // The stream is exactly one package.
+            Assert.AreEqual(1, TPackageHandler.AppointedPackageFilter(new byte[] { 0x68, 0x16 }, target, false));
+            // Matches do not overlap, so six equal bytes hold three two-byte packages.
+            byte[] same = new byte[] { 0xAA, 0xAA, 0xAA, 0xAA, 0xAA, 0xAA };
+            Assert.AreEqual(3, TPackageHandler.AppointedPackageFilter(same, new byte[] { 0xAA, 0xAA }, false));
+        }
+
+        [Test]
         public void test_ConvertBytesToLongInteger()
         {
             long expected1 = 360;
