@@ -181,6 +181,52 @@ namespace EMS.Lib
 			m_filelog.WriteEvent("终端[A0003]登录成功", enu_EventType.SUCCEED);
 		}
 
+		[Test]
+		public void test_ReadBackLines()
+		{
+			string path = TBaseFileHandler.GetExecutableDirectoryName() + "\\Log\\readback.txt";
+			if (File.Exists(path))
+				File.Delete(path);
+			TFileLog filelog = new TFileLog(path);
+			filelog.WriteEvent("终端[A0003]登录成功", enu_EventType.SUCCEED);
+			filelog.WriteException("写入失败", new Exception("磁盘已满"));
+			// Read as GB2312 with no byte order mark to go by, so another encoding shows.
+			System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
+			using (StreamReader reader = new StreamReader(path, Encoding.GetEncoding("GB2312"), false))
+				while (!reader.EndOfStream)
+					lines.Add(reader.ReadLine());
+			File.Delete(path);
+			// The time stamp, then the type right-aligned in 7 places.
+			StringAssert.IsMatch(@"^\[\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\] \[SUCCEED\] 终端\[A0003\]登录成功$", lines[0]);
+			StringAssert.IsMatch(@"^\[[-\d: ]{19}\] \[  ERROR\] 写入失败$", lines[1]);
+			Assert.AreEqual("\t\t\t\t", lines[2]);
+			Assert.AreEqual("异常详细信息:磁盘已满", lines[3]);
+			Assert.AreEqual(4, lines.Count);
+		}
+
+		[Test]
+		public void test_MoveToBak()
+		{
+			string dir = TBaseFileHandler.GetExecutableDirectoryName() + "\\Log";
+			string path = dir + "\\rotate.txt";
+			if (File.Exists(path))
+				File.Delete(path);
+			TFileLog filelog = new TFileLog(path, 1);
+			// Each line is 100 bytes with its line end, so the file passes 1 KB after line 11 and
+			// line 12 begins a new file.
+			for (int i = 1; i <= 12; i++)
+				filelog.WriteMessage(string.Format("line {0:D2}", i).PadRight(67, '.'));
+			string[] baks = Directory.GetFiles(dir + "\\bak", "rotate[*].txt");
+			Assert.AreEqual(1, baks.Length);
+			string[] old = File.ReadAllLines(baks[0]), now = File.ReadAllLines(path);
+			File.Delete(baks[0]);
+			File.Delete(path);
+			Assert.AreEqual(11, old.Length);
+			StringAssert.Contains("line 01", old[0]);
+			Assert.AreEqual(1, now.Length);
+			StringAssert.Contains("line 12", now[0]);
+		}
+
 
 		[TearDown]
 		public void test_TearDown()

@@ -140,6 +140,30 @@ namespace EMS.Lib
         }
 
         [Test]
+        public void test_Compare()
+        {
+            // The shorter package is smaller whatever its bytes; equal lengths compare byte by byte.
+            Assert.AreEqual(-1, TPackageHandler.Compare(new byte[] { 0xFF }, new byte[] { 0x00, 0x00 }));
+            Assert.AreEqual(1, TPackageHandler.Compare(new byte[] { 0x68, 0x17 }, new byte[] { 0x68, 0x16 }));
+            Assert.AreEqual(-1, TPackageHandler.Compare(new byte[] { 0x16, 0x68 }, new byte[] { 0x68, 0x16 }));
+            Assert.AreEqual(0, TPackageHandler.Compare(new byte[] { 0x68, 0x16 }, new byte[] { 0x68, 0x16 }));
+        }
+
+        [Test]
+        public void test_PackageHandler_EqualsAndIndexer()
+        {
+            TPackageHandler package = new TPackageHandler(0x68, 0x16);
+            Assert.IsTrue(package.Equals(new TPackageHandler(new byte[] { 0x68, 0x16 })));
+            Assert.IsFalse(package.Equals(new TPackageHandler(0x68, 0x17)));
+            Assert.IsFalse(package.Equals(new byte[] { 0x68, 0x16 }));
+
+            package[1] = 0x17;
+            Assert.AreEqual(0x17, package[1]);
+            Assert.Throws<System.IndexOutOfRangeException>(() => { byte b = package[2]; });
+            Assert.Throws<System.IndexOutOfRangeException>(() => package[-1] = 0x00);
+        }
+
+        [Test]
         public void test_ConvertBytesToLongInteger()
         {
             long expected1 = 360;

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Text;
 using NUnit.Framework;
 using System.Threading;
 
@@ -63,6 +65,44 @@ namespace EMS.Lib
             {
                 System.Console.WriteLine(ex.Message);
             }
+        }
+
+        [Test]
+        public void test_WriteEvent_ReadBack()
+        {
+            string message = "终端[A0003]登录超时 " + Guid.NewGuid();
+            TEventReporter.WriteEvent(message, enu_EventType.WARNING);
+            string[] lines = File.ReadAllLines(TBaseFileHandler.GetExecutableDirectoryName() + "\\Log\\Log.txt", Encoding.GetEncoding("GB2312"));
+            StringAssert.EndsWith("] [WARNING] " + message, lines[lines.Length - 1]);
+        }
+
+        [Test]
+        public void test_WritePackageEvent_ReadBack()
+        {
+            TPackageHandler package = new TPackageHandler(0x68, 0x16);
+            TPackageEventReporter.WritePackageEvent(package, enu_PackageEventType.ReceiveHeartBeat);
+            TPackageEventReporter.WritePackageEvent(package, "A0003", enu_PackageEventType.Receive);
+            string[] lines = File.ReadAllLines(TBaseFileHandler.GetExecutableDirectoryName() + "\\Log\\PackageLog.txt", Encoding.GetEncoding("GB2312"));
+            int n = lines.Length;
+            StringAssert.EndsWith("] [ReceiveHeartBeat]", lines[n - 4]);
+            Assert.AreEqual("68 16 ", lines[n - 3]);
+            StringAssert.EndsWith("] [         Receive] [ID : A0003]", lines[n - 2]);
+            Assert.AreEqual("68 16 ", lines[n - 1]);
+        }
+
+        [Test]
+        public void test_SystemLogStartStop_ReadBack()
+        {
+            TSystemEventReporter.SystemLogStart();
+            TSystemEventReporter.SystemLogStop();
+            string[] lines = File.ReadAllLines(TBaseFileHandler.GetExecutableDirectoryName() + "\\Log\\systemLog.txt");
+            int n = lines.Length;
+            // The run time line ends in an empty line of its own.
+            StringAssert.StartsWith("系统启动:  ", lines[n - 4]);
+            StringAssert.StartsWith("系统停止:  ", lines[n - 3]);
+            StringAssert.StartsWith("本次运行时间=>  ", lines[n - 2]);
+            Assert.Less(TimeSpan.Parse(lines[n - 2].Substring("本次运行时间=>  ".Length)), TimeSpan.FromMinutes(1));
+            Assert.AreEqual("", lines[n - 1]);
         }
 
         [TearDown]
