@@ -55,7 +55,9 @@ namespace EMS.Lib
 
         public override int GetHashCode()
         {
-            return _s.GetHashCode();
+            int hash = _s.Length;
+            foreach (byte b in _s) hash = hash * 31 + b;
+            return hash;
         }
 
         /// <summary>
