@@ -24,7 +24,7 @@ namespace EMS.Lib
         private Thread[] threads = new Thread[5];
 
         private object Syncobj = null;
-        private int count = 0;
+        private Exception error = null;
 
         [Test]
         public void test_WriteEvent_MultThreading()
@@ -34,19 +34,19 @@ namespace EMS.Lib
                 threads[i] = new Thread(new ThreadStart(Run));
                 threads[i].Name = "T" + i.ToString("D2");
                 threads[i].Start();
-                // Join right after Start makes each thread finish before the next one begins, so
-                // the five runs happen one at a time.
-                threads[i].Join();
             }
+            // Each thread is joined only after all five have started, so the runs overlap.
+            foreach (Thread thread in threads)
+                thread.Join();
+            Assert.IsNull(error, "a thread failed");
         }
 
         private void Run()
         {
             try
             {
-                // count is one field shared by all threads. Resetting it here gives each run its
-                // own 1000 iterations.
-                count = 0;
+                // Each thread counts its own 1000 iterations.
+                int count = 0;
                 System.Console.WriteLine("count={0}\tCurrentThread.Name={1}\tEnter", count, Thread.CurrentThread.Name);
                 while (count < 1000)
                 {
@@ -64,6 +64,7 @@ namespace EMS.Lib
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                error = ex;
             }
         }
 
