@@ -50,10 +50,11 @@ namespace EMS.Lib
             catch
             {
                 Console.WriteLine("Error occured!");
+                throw;
             }
             finally
             {
-                flow.Close();
+                if (flow != null) flow.Close();
             }
         }
 
