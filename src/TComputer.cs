@@ -11,10 +11,10 @@ namespace EMS.Lib
         {
             try
             {
-                IPHostEntry r19 = Dns.GetHostEntry(Dns.GetHostName());//该进程所在机器的IP
-                IPAddress[] ips = r19.AddressList;
+                IPHostEntry host = Dns.GetHostEntry(Dns.GetHostName());//该进程所在机器的IP
+                IPAddress[] ips = host.AddressList;
                 if ((ips != null) && (ips.Length > 0))
-                    return r19.AddressList[0];
+                    return host.AddressList[0];
                 return null;
             }
             catch (Exception ex) { throw ex; }

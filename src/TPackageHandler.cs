@@ -341,9 +341,9 @@ namespace EMS.Lib
         {
             string localStr = "";
 
-            foreach (byte x18 in package)
+            foreach (byte b in package)
             {
-                localStr = localStr + x18.ToString("X2") + separator;
+                localStr = localStr + b.ToString("X2") + separator;
             }
             localStr = localStr.Trim(separator);
             return localStr;
@@ -360,9 +360,9 @@ namespace EMS.Lib
         {
             string localStr = "";
 
-            foreach (byte x18 in package)
+            foreach (byte b in package)
             {
-                localStr = localStr + x18.ToString("X2");
+                localStr = localStr + b.ToString("X2");
             }
             return localStr;
         }

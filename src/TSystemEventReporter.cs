@@ -9,13 +9,13 @@ namespace EMS.Lib
         static TSystemEventReporter()
         {
             filepath = Path.GetDirectoryName(Application.ExecutablePath) + "\\Log\\systemLog.txt";
-            string _nuspath = Path.GetDirectoryName(filepath);
-            System.Console.WriteLine("path:" + _nuspath);
+            string dir = Path.GetDirectoryName(filepath);
+            System.Console.WriteLine("path:" + dir);
             // Create the Log folder up front, because appending with StreamWriter fails when the
             // folder does not exist.
-            if (!Directory.Exists(_nuspath))
+            if (!Directory.Exists(dir))
             {
-                Directory.CreateDirectory(_nuspath);
+                Directory.CreateDirectory(dir);
             }
         }
         static string filepath;
