@@ -47,7 +47,7 @@ namespace EMS.Lib
             System.Text.StringBuilder temp = new System.Text.StringBuilder(255);
             // The buffer holds 255 characters, and longer values come back truncated. A missing
             // section or key returns the default text instead.
-            int i = GetPrivateProfileString(Section, Key, "发生异常:无法读取对应数值", temp, 255, this._filepath);
+            GetPrivateProfileString(Section, Key, "发生异常:无法读取对应数值", temp, 255, this._filepath);
             return temp.ToString();
         }
     }

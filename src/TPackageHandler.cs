@@ -174,9 +174,7 @@ namespace EMS.Lib
             {
                 intRtn += bytTemp;
             }
-            int iRtn = intRtn % 256;
-            byte bytRtn = Convert.ToByte(iRtn);
-            return bytRtn;
+            return Convert.ToByte(intRtn % 256);
         }
 
         /// <summary>
@@ -379,8 +377,7 @@ namespace EMS.Lib
             // Counts non-overlapping occurrences of targetPackage in sourcePackage. Each match is
             // also printed to the console.
             System.Console.WriteLine("sourcePackage.length={0}\targetPackage.Length={1}", sourcePackage.Length, targetPackage.Length);
-            int
-            rtnInt = 0;                         //返回值，捕获包的个数
+            int rtnInt = 0;                     //返回值，捕获包的个数
             byte[] searchBytes = new byte[0];   //接口包(已匹配的字节)
 
             if (sourcePackage.Length < targetPackage.Length) //如果源包的长度 < 要捕获的特征包

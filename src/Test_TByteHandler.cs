@@ -12,17 +12,17 @@ namespace EMS.Lib
             // 0x68+0x00+0x0A+0x68+0x21+0x34+0x35+0xFA = 606, and 606 mod 256 = 94 = 0x5E.
             byte[] package1 = new byte[] { 0x68, 0x00, 0x0A, 0x68, 0x21, 0x34, 0x35, 0xFA };
             byte expected1 = 0x5E;
-            Assert.AreEqual((int)expected1, (int)TPackageHandler.GetCheckSum(package1));
+            Assert.AreEqual(expected1, TPackageHandler.GetCheckSum(package1));
 
             // Eight zero bytes sum to 0, so the checksum is 0x00.
             byte[] package2 = new byte[8];
             byte expected2 = 0x00;
-            Assert.AreEqual((int)expected2, (int)TPackageHandler.GetCheckSum(package2));
+            Assert.AreEqual(expected2, TPackageHandler.GetCheckSum(package2));
 
             // These bytes sum to 595, and 595 - 512 = 83 = 0x53.
             byte[] package3 = new byte[] { 0x68, 0x41, 0x00, 0x03, 0x00, 0x7F, 0x68, 0x21, 0x00, 0x03, 0x12, 0x34, 0x56 };
             byte expected3 = 0x53;
-            Assert.AreEqual((int)expected3, (int)TPackageHandler.GetCheckSum(package3));
+            Assert.AreEqual(expected3, TPackageHandler.GetCheckSum(package3));
         }
 
         [Test]
