@@ -7,7 +7,7 @@ using System.Threading;
 namespace EMS.Lib
 {
     [TestFixture]
-    public class TEST_TEventReporter
+    public class Test_TEventReporter
     {
         private string m_logfilepath;
         private TFileLog m_filelog;

@@ -4,7 +4,7 @@ using NUnit.Framework;
 namespace EMS.Lib
 {
     [TestFixture]
-    public class Test_TByteHandler
+    public class Test_TPackageHandler
     {
         [Test]
         public void test_GetCheckSum()
