@@ -259,7 +259,7 @@ namespace EMS.Lib
 		[Test]
 		public void test_WriteMessage_MultThreading()
 		{
-			for (int i = 0; i < 5; i++)
+			for (int i = 0; i < threads.Length; i++)
 			{
 				threads[i] = new System.Threading.Thread(Run);
 				threads[i].Name = "T" + i.ToString("D2");

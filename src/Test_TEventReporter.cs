@@ -29,7 +29,7 @@ namespace EMS.Lib
         [Test]
         public void test_WriteEvent_MultThreading()
         {
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < threads.Length; i++)
             {
                 threads[i] = new Thread(new ThreadStart(Run));
                 threads[i].Name = "T" + i.ToString("D2");
