@@ -11,7 +11,7 @@ namespace EMS.Lib
     [Serializable]
     public class TPackageHandler
     {
-        #region Part-1 Construction Method 构造方法
+        #region Construction Method 构造方法
         /// <summary>
         /// 构造函数 1
         /// </summary>
@@ -32,7 +32,7 @@ namespace EMS.Lib
         }
         #endregion
 
-        #region Part-2 Properties And Indexer 属性和索引
+        #region Properties And Indexer 属性和索引
         /// <summary>
         /// 获取包内容
         /// </summary>
@@ -103,11 +103,11 @@ namespace EMS.Lib
         }
         #endregion
 
-        #region Part-3 Inner Members 内部成员域
+        #region Inner Members 内部成员域
         private byte[] _s;
         #endregion
 
-        #region Part-4 Core Methods 核心业务方法
+        #region Core Methods 核心业务方法
         /// <summary>
         /// 字节数组值比较
         /// </summary>
@@ -136,7 +136,7 @@ namespace EMS.Lib
         }
         #endregion
 
-        #region Part-5 Auxiliary Static Methods 辅助静态方法
+        #region Auxiliary Static Methods 辅助静态方法
         /// <summary>
         /// 切割包
         /// </summary>
