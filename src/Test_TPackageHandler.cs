@@ -156,7 +156,7 @@ namespace EMS.Lib
             Assert.IsTrue(package.Equals(new TPackageHandler(new byte[] { 0x68, 0x16 })));
             Assert.IsFalse(package.Equals(new TPackageHandler(0x68, 0x17)));
             Assert.IsFalse(package.Equals(new byte[] { 0x68, 0x16 }));
-            System.Collections.Hashtable table = new System.Collections.Hashtable();
+            Hashtable table = new Hashtable();
             table[package] = "heartbeat";
             Assert.AreEqual("heartbeat", table[new TPackageHandler(new byte[] { 0x68, 0x16 })]);
 
